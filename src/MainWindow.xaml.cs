@@ -156,7 +156,8 @@ namespace PCSoftware_demo
                     {
                        
                     }
-                    // A length of 0 skips queueing and logging but still re-arms the read below.
+                    // A length of 0 means the controller closed the link, and no further read is
+                    // started.
                     length = tcpClient.EndReceive(ar);
                     if (length > 0)
                     {
@@ -177,6 +178,11 @@ namespace PCSoftware_demo
                             TX_Message.Text += recData;
                         });
 
+                    }
+                    else
+                    {
+                        MessageBox.Show("网络已断开");
+                        return;
                     }
 
                     // Only one receive is outstanding at a time. recBuffer is reused by the next
@@ -214,11 +220,10 @@ namespace PCSoftware_demo
                 if (TX_IPADDR.Text != "" && TX_IPPORT.Text != "")
                 {
                     ipaddress = IPAddress.Parse(TX_IPADDR.Text);
-                    // A new socket is created on every click, before the branch decides between
-                    // connecting and disconnecting.
-                    tcpClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                     if (ComPortIsOpen == false)
                     {
+                        // A new socket is created only when connecting.
+                        tcpClient = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
                         try
                         {
                             // Connect is synchronous, so the window is unresponsive until it
@@ -269,6 +274,8 @@ namespace PCSoftware_demo
                                 DispatcherHelper.DoEvents();
                             }
                             tcpClient.Shutdown(SocketShutdown.Both);
+                            tcpClient.Close();
+                            SetAfterClose();
                            
                         }
                         catch
