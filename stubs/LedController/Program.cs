@@ -57,9 +57,9 @@ namespace LedController
                         return;
                     frame[i] = (byte)nByte;
                 }
-                string text = Encoding.ASCII.GetString(frame);
+                string text = Encoding.Latin1.GetString(frame);
                 string answer;
-                Console.WriteLine(text + " " + Handle(frame, out answer));
+                Console.WriteLine(text + " " + Handle(text, out answer));
                 byte[] reply = Encoding.ASCII.GetBytes(answer);
                 stream.Write(reply, 0, reply.Length);
             }
@@ -68,24 +68,18 @@ namespace LedController
         /// <summary>
         /// Carries out one frame, sets the answer to send back, and returns what it did.
         /// </summary>
-        static string Handle(byte[] frame, out string answer)
+        static string Handle(string text, out string answer)
         {
-            int xor = frame[0];
-            for (int i = 1; i < 6; i++)
-            {
-                xor ^= frame[i];
-            }
             int data;
-            string text = Encoding.ASCII.GetString(frame);
-            if (text.Substring(6, 2) != xor.ToString("X2")
+            if (text.Substring(6, 2) != Xor(text.Substring(0, 6))
                 || !int.TryParse(text.Substring(3, 3), System.Globalization.NumberStyles.AllowHexSpecifier, null, out data))
             {
                 answer = "&";
                 return "rejected";
             }
-            int nCmd = frame[1] - 0x30;
-            byte nCH = frame[2];
-            string channel = "CH" + (char)nCH;
+            int nCmd = text[1] - 0x30;
+            char nCH = text[2];
+            string channel = "CH" + nCH;
             answer = "$";
             switch (nCmd)
             {
@@ -100,13 +94,8 @@ namespace LedController
                     return channel + " intensity " + data;
                 case 4:
                     // The reply carries command '3' and the intensity as three decimal digits.
-                    string body = "$3" + (char)nCH + intensity[nCH].ToString("D3");
-                    int xor1 = 0;
-                    foreach (char c in body)
-                    {
-                        xor1 ^= c;
-                    }
-                    answer = body + xor1.ToString("X2");
+                    string body = "$3" + nCH + intensity[nCH].ToString("D3");
+                    answer = body + Xor(body);
                     return channel + " read " + intensity[nCH] + " -> " + answer;
                 case 7:
                     return channel + " flash fired" + (turnedOn[nCH] ? "" : " (channel off)");
@@ -117,8 +106,21 @@ namespace LedController
                     flushTime[nCH] = data;
                     return channel + " flash time " + data;
                 default:
-                    return "command " + (char)frame[1] + " " + channel;
+                    return "command " + text[1] + " " + channel;
             }
+        }
+
+        /// <summary>
+        /// The XOR of the characters as two uppercase hex digits, as the frames carry it.
+        /// </summary>
+        static string Xor(string part)
+        {
+            int xor = 0;
+            foreach (char c in part)
+            {
+                xor ^= c;
+            }
+            return xor.ToString("X2");
         }
     }
 }
