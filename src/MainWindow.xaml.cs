@@ -20,7 +20,7 @@ namespace PCSoftware_demo
     {
         /// <summary>
         /// Bytes are queued by ReceiveMessage and consumed by WaiteCmdFB. Each command clears it
-        /// before sending.
+        /// before sending. Both threads use it under lock (m_pRxBuf).
         /// </summary>
         private System.Collections.Generic.Queue<byte> m_pRxBuf = new System.Collections.Generic.Queue<byte>(); // 串口返回数据缓冲
         private bool recStaus = true;
@@ -140,11 +140,11 @@ namespace PCSoftware_demo
         /// <summary>
         /// Completion callback for the asynchronous socket read. It queues every received byte for
         /// WaiteCmdFB, echoes the text to TX_Message, and re-arms the next read. Once WaitClose is
-        /// set it returns without re-arming, which ends the receive loop.
+        /// set, or when the read belongs to an earlier socket, it returns without re-arming.
         /// </summary>
         public void ReceiveMessage(IAsyncResult ar)
         {
-            if (WaitClose)
+            if (WaitClose || ar.AsyncState != tcpClient)
                 return;
             if (recStaus == true)
             {
@@ -163,6 +163,7 @@ namespace PCSoftware_demo
                     {
                         // Bytes are queued before the dispatcher call, so they are already in
                         // m_pRxBuf when the UI-thread log update runs.
+                        lock (m_pRxBuf)
                         for (int i = 0; i < length; i++)
                         {
                             m_pRxBuf.Enqueue(recBuffer[i]);
@@ -172,8 +173,9 @@ namespace PCSoftware_demo
                         string recData = Encoding.Default.GetString(recBuffer, 0, length) + '\r' + '\n';
 
                         // The callback runs on a thread-pool thread, so the text box has to be
-                        // updated through its dispatcher.
-                        TX_Message.Dispatcher.Invoke(() =>
+                        // updated through its dispatcher. InvokeAsync does not wait for the UI
+                        // thread, which may be in WaiteCmdFB waiting for the rest of a reply.
+                        TX_Message.Dispatcher.InvokeAsync(() =>
                         {
                             TX_Message.Text += recData;
                         });
@@ -215,11 +217,11 @@ namespace PCSoftware_demo
         private void Btn_ComOpen_Click(object sender, RoutedEventArgs e)
         {
            
-                // Both fields must be non-empty. IPAddress.Parse and Convert.ToInt32 still throw
-                // on malformed text, because they sit outside the try blocks.
+                // Both fields must be non-empty. Malformed IP text leaves ipaddress null, so Connect
+                // throws, like a malformed port, and 服务器连接失败 is shown.
                 if (TX_IPADDR.Text != "" && TX_IPPORT.Text != "")
                 {
-                    ipaddress = IPAddress.Parse(TX_IPADDR.Text);
+                    IPAddress.TryParse(TX_IPADDR.Text, out ipaddress);
                     if (ComPortIsOpen == false)
                     {
                         // A new socket is created only when connecting.
@@ -233,6 +235,7 @@ namespace PCSoftware_demo
                         catch
                         {
                             MessageBox.Show("服务器连接失败。。。");
+                            tcpClient.Close();
                             return;
                         }
 
@@ -316,7 +319,7 @@ namespace PCSoftware_demo
         {
             int nRet = 0;
             // Stale bytes are dropped before sending, so an old reply cannot satisfy this wait.
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_SET_INTENSITY, nCH, nIntensity);
             if (nRet != DBS_SUCCEED)
             {
@@ -342,6 +345,7 @@ namespace PCSoftware_demo
         int SetFlushTimeMS(int nCH, int nTime)
         {
             int nRet = 0;
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             //1.设置模式
             nRet = SendCmd(CMD_SET_TRICK_MODE, nCH, TRICK_MODE_FLUSH_MS);
             if (nRet != DBS_SUCCEED)
@@ -381,7 +385,7 @@ namespace PCSoftware_demo
         {
             int nRet = 0;
             //注意设置模式正确了，直接发送占空比
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_SET_FLUSH_TIME, nCH, nTime);
             if (nRet != DBS_SUCCEED)
             {
@@ -406,7 +410,7 @@ namespace PCSoftware_demo
         {
             int nRet = 0;
             //注意设置模式正确了，直接发送占空比
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd2(CMD_SET_FLUSH_TIME, nCH, nTime);
             if (nRet != DBS_SUCCEED)
             {
@@ -431,7 +435,7 @@ namespace PCSoftware_demo
         {
             int nRet = 0;
             //注意设置模式正确了，直接发送占空比
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd2(CMD_SET_INT_PERIOD, nCH, nTime);
             if (nRet != DBS_SUCCEED)
             {
@@ -455,7 +459,7 @@ namespace PCSoftware_demo
         {
             int nRet = 0;
             //注意设置模式正确了，直接发送占空比
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd2(CMD_SET_CAMERA_DELYA, nCH, nTime);
             if (nRet != DBS_SUCCEED)
             {
@@ -479,7 +483,7 @@ namespace PCSoftware_demo
         int SetFlushFire(int nCH)
         {
             int nRet = 0;
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_SET_FLUSH_FIRE, nCH, 0x00);
             if (nRet != DBS_SUCCEED)
             {
@@ -502,7 +506,7 @@ namespace PCSoftware_demo
         int SetNormalMode(int nCH)
         {
             int nRet = 0;
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_SET_TRICK_MODE, nCH, TRICK_MODE_NORMAL);
             if (nRet != DBS_SUCCEED)
             {
@@ -525,7 +529,7 @@ namespace PCSoftware_demo
         int SetTriggerMode(int nCH)
         {
             int nRet = 0;
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_SET_TRICK_MODE, nCH, TRICK_MODE_LEVEL);
             if (nRet != DBS_SUCCEED)
             {
@@ -550,7 +554,7 @@ namespace PCSoftware_demo
         int ReadIntensity(int nCH, ref int nIntensity)
         {
             int nRet = 0;
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_GET_INTENSITY, nCH, 0);
             if (nRet != DBS_SUCCEED)
             {
@@ -582,7 +586,7 @@ namespace PCSoftware_demo
         int TurnOnChannel(int nCH)
         {
             int nRet = 0;
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_TURNON_CHANNEL, nCH, 0);
             if (nRet != DBS_SUCCEED)
             {
@@ -602,7 +606,7 @@ namespace PCSoftware_demo
         int TurnOffChannel(int nCH)
         {
             int nRet = 0;
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_TURNOFF_CHANNEL, nCH, 0);
             if (nRet != DBS_SUCCEED)
             {
@@ -628,7 +632,7 @@ namespace PCSoftware_demo
             int nCH = 0x07;//全通道
             int nData = 99;//开机光强
             int nRet = 0;
-            m_pRxBuf.Clear();
+            lock (m_pRxBuf) m_pRxBuf.Clear();
             nRet = SendCmd(CMD_SET_SPECIFIED_DATA, nCH, nData);
             if (nRet != DBS_SUCCEED)
             {
@@ -843,11 +847,14 @@ namespace PCSoftware_demo
                     return DBS_ERR_COMM_TIMEOUT;
                 }
 
-                if (m_pRxBuf.Count <= 0)
+                lock (m_pRxBuf)
                 {
-                    continue;
+                    if (m_pRxBuf.Count <= 0)
+                    {
+                        continue;
+                    }
+                    nByte = m_pRxBuf.Dequeue();
                 }
-                nByte = m_pRxBuf.Dequeue();
                 switch (nStep)
                 {
                     // With nCMD == -1 only a one-byte acknowledgement is expected: '$' means the
@@ -1020,10 +1027,10 @@ namespace PCSoftware_demo
 
         private void Btn_CH1_Read_Click(object sender, RoutedEventArgs e)
         {
-            // temp stays 0 when the read fails, so the box then shows 0.
+            // The box changes only when the read succeeds; a failure is logged in TX_Message.
             int temp = 0;
-            ReadIntensity(1, ref temp);
-            TX_CH1.Text = temp.ToString();
+            if (ReadIntensity(1, ref temp) == DBS_SUCCEED)
+                TX_CH1.Text = temp.ToString();
         }
 
         private void Btn_CH1_TRIG_Click(object sender, RoutedEventArgs e)
@@ -1078,8 +1085,8 @@ namespace PCSoftware_demo
         private void Btn_CH2_Read_Click(object sender, RoutedEventArgs e)
         {
             int temp = 0;
-            ReadIntensity(2, ref temp);
-            TX_CH2.Text = temp.ToString();
+            if (ReadIntensity(2, ref temp) == DBS_SUCCEED)
+                TX_CH2.Text = temp.ToString();
         }
 
         private void Btn_CH2_TRIG_Click(object sender, RoutedEventArgs e)
@@ -1133,8 +1140,8 @@ namespace PCSoftware_demo
         private void Btn_CH3_Read_Click(object sender, RoutedEventArgs e)
         {
             int temp = 0;
-            ReadIntensity(3, ref temp);
-            TX_CH3.Text = temp.ToString();
+            if (ReadIntensity(3, ref temp) == DBS_SUCCEED)
+                TX_CH3.Text = temp.ToString();
         }
 
         private void Btn_CH3_TRIG_Click(object sender, RoutedEventArgs e)
@@ -1245,32 +1252,32 @@ namespace PCSoftware_demo
         private void Btn_CH4_Read_Click(object sender, RoutedEventArgs e)
         {
             int temp = 0;
-            ReadIntensity(4, ref temp);
-            TX_CH4.Text = temp.ToString();
+            if (ReadIntensity(4, ref temp) == DBS_SUCCEED)
+                TX_CH4.Text = temp.ToString();
         }
         private void Btn_CH5_Read_Click(object sender, RoutedEventArgs e)
         {
             int temp = 0;
-            ReadIntensity(5, ref temp);
-            TX_CH5.Text = temp.ToString();
+            if (ReadIntensity(5, ref temp) == DBS_SUCCEED)
+                TX_CH5.Text = temp.ToString();
         }
         private void Btn_CH6_Read_Click(object sender, RoutedEventArgs e)
         {
             int temp = 0;
-            ReadIntensity(6, ref temp);
-            TX_CH6.Text = temp.ToString();
+            if (ReadIntensity(6, ref temp) == DBS_SUCCEED)
+                TX_CH6.Text = temp.ToString();
         }
         private void Btn_CH7_Read_Click(object sender, RoutedEventArgs e)
         {
             int temp = 0;
-            ReadIntensity(7, ref temp);
-            TX_CH7.Text = temp.ToString();
+            if (ReadIntensity(7, ref temp) == DBS_SUCCEED)
+                TX_CH7.Text = temp.ToString();
         }
         private void Btn_CH8_Read_Click(object sender, RoutedEventArgs e)
         {
             int temp = 0;
-            ReadIntensity(8, ref temp);
-            TX_CH8.Text = temp.ToString();
+            if (ReadIntensity(8, ref temp) == DBS_SUCCEED)
+                TX_CH8.Text = temp.ToString();
         }
 
         private void Btn_CH4_TRIG_Click(object sender, RoutedEventArgs e)
