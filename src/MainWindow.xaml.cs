@@ -734,7 +734,7 @@ namespace PCSoftware_demo
             try
             {
                 // i is 8 at this point, so only the filled bytes of the 20-byte buffer are sent.
-                tcpClient.Send(strSend, i,0);
+                tcpClient.Send(strSend, i, SocketFlags.None);
             }
             catch
             {
@@ -813,7 +813,7 @@ namespace PCSoftware_demo
 
             try
             {
-                tcpClient.Send(strSend, i,0);
+                tcpClient.Send(strSend, i, SocketFlags.None);
             }
             catch
             {
